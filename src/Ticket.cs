@@ -49,6 +49,7 @@ public class Ticket : MonoBehaviour
     [ContextMenu("Attach GameObjects")]
     void AttachGameObjects()
     {
+        cName = transform.GetChild(0).GetComponent<TextMeshProUGUI>();
         for (int i = 0; i < 4; i++)
         {
             cupSize[i] = transform.GetChild(i+1).GetChild(0).GetComponent<TextMeshProUGUI>();
