@@ -90,7 +90,7 @@ namespace UnityEngine
 
         static List<MonoBehaviour> Running()
         {
-            return scene.Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>())
+            return scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>())
                 .Where(b => b && b.enabled).ToList();
         }
 
@@ -221,7 +221,6 @@ namespace UnityEngine
             }
             foreach (var pair in map.ToArray()) CopyFields(pair.Key, pair.Value, map);
             GameObject copy = (GameObject)map[original];
-            copy.transform.parent = null;
             copy.transform.parent = parent;
             copy.name = original.name + "(Clone)";
             foreach (GameObject g in originals) scene.Add((GameObject)map[g]);
