@@ -195,20 +195,22 @@ public static class Game
     }
 
     /// <summary>
-    /// The cup in the area, by name and size, and what its CupView shows.
+    /// What the area's CupView shows, and the cup in the area by name and size.
     /// </summary>
     static string Contents(CupArea area)
     {
-        if (!area.cup)
-            return "-";
         CupView view = area.GetComponentInChildren<CupView>();
+        if (!view.content.activeSelf)
+            return "-";
         GameObject[][] items = { view.espresso, view.milk, view.foam, view.syrup, view.topping };
-        List<string> shown = new List<string> { "\"" + area.cup.name + "\" " + area.cup.GetComponent<SpriteRenderer>().sprite.name };
+        List<string> shown = new List<string>();
+        if (area.cup)
+            shown.Add("\"" + area.cup.name + "\" " + area.cup.GetComponent<SpriteRenderer>().sprite.name);
         for (int t = 0; t < items.Length; t++)
         {
             for (int i = 0; i < items[t].Length; i++)
             {
-                if (view.content.activeSelf && items[t][i].activeSelf)
+                if (items[t][i].activeSelf)
                     shown.Add(Ingredient.labels[t + 1][i]);
             }
         }

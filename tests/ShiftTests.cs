@@ -65,7 +65,7 @@ public class ShiftTests
         Assert.NotSame(order, Front());
         screen = Acts("wait 2");
         Assert.Single(Object.FindObjectsOfType<Ticket>());
-        Assert.DoesNotContain("In WorkArea1", screen);
+        Assert.Contains("WorkArea1: -", screen);
     }
 
     [Fact]
