@@ -90,8 +90,7 @@ namespace UnityEngine
 
         static List<MonoBehaviour> Running()
         {
-            return scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>())
-                .Where(b => b && b.enabled).ToList();
+            return Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled).ToList();
         }
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator e)
@@ -121,7 +120,7 @@ namespace UnityEngine
 
         static void Triggers()
         {
-            Collider2D[] all = scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider2D>()).ToArray();
+            Collider2D[] all = Object.FindObjectsOfType<Collider2D>();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Length; i++)
             {
