@@ -220,8 +220,8 @@ public class GameManager : MonoBehaviour
     public void SaveScore()
     {
         string output = JsonUtility.ToJson(score);
-        // Written into the app's data folder, replacing any earlier file.
-        File.WriteAllText(Application.dataPath + "/score.json", output);
+        // Written into the app's persistent data folder, replacing any earlier file.
+        File.WriteAllText(Application.persistentDataPath + "/score.json", output);
     }
 
     public void CircleTicket(IngredientType type, int ing)

@@ -20,7 +20,7 @@ public class HighlightManager : MonoBehaviour
     public void BringToFront(GameObject obj)
     {
         oldPos = obj.transform.position;
-        obj.transform.position = oldPos + offset;
+        obj.transform.position = new Vector3(oldPos.x, oldPos.y, offset.z);
     }
 
     public void ReturnToPos(GameObject obj)

@@ -247,17 +247,17 @@ public class Ticket : MonoBehaviour
     /// </summary>
     public void ResetCircles() //Resets the Circles to be disabled.
     {
-        for (int i = 0; i <= (int)IngredientType.COUNT- 2; i++)
+        for (int i = 0; i < (int)IngredientType.COUNT- 2; i++)
         {
             machineCircles[i].color = GameManager.SetAlpha(colours[2], 0);
         }
 
-        for (int i = 0; i <= 5; i++)
+        for (int i = 0; i < 5; i++)
         {
             syrupCircles[i].color = GameManager.SetAlpha(colours[2], 0);
         }
 
-        for (int i = 0; i <= 3; i++)
+        for (int i = 0; i < 3; i++)
         {
             toppingCircles[i].color = GameManager.SetAlpha(colours[2], 0);
         }

@@ -95,7 +95,7 @@ public class TicketMachine : MonoBehaviour
 
     public static List<Drink> LoadOrdersFromJSON(string path)
     {
-        string filePath = Application.dataPath + "/" + path;
+        string filePath = Application.persistentDataPath + "/" + path;
 
         if (File.Exists(filePath))
         {
@@ -125,7 +125,7 @@ public class TicketMachine : MonoBehaviour
     {
         string json = JsonUtility.ToJson(order.drinks);
 
-        File.WriteAllText(Application.dataPath + "/" + path, json);
+        File.WriteAllText(Application.persistentDataPath + "/" + path, json);
     }
 
     /// <summary>

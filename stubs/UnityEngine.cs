@@ -300,6 +300,7 @@ namespace UnityEngine
     public static class Application
     {
         public static string dataPath = System.IO.Directory.GetCurrentDirectory();
+        public static string persistentDataPath = dataPath;
     }
 
     public static class Debug

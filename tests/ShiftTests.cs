@@ -90,9 +90,9 @@ public class ShiftTests
     [Fact]
     public void RoundEndSavesTheScore()
     {
-        Application.dataPath = Directory.CreateTempSubdirectory().FullName;
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         Assert.Contains("Clock: 0:00", Acts("wait 246"));
-        Assert.Equal("{\"great\":0,\"ok\":0,\"slow\":0,\"total\":0}", File.ReadAllText(Application.dataPath + "/score.json"));
+        Assert.Equal("{\"great\":0,\"ok\":0,\"slow\":0,\"total\":0}", File.ReadAllText(Application.persistentDataPath + "/score.json"));
     }
 
     [Fact]

@@ -35,16 +35,17 @@ public class TutorialTests
     [Fact]
     public void HighlightBringsToFrontAndBack()
     {
+        GameObject.Find("Medium").transform.position = new Vector3(0, 0, 1);
         Acts("send HighlightManager BringToFront Medium");
         Assert.Equal(-0.2f, GameObject.Find("Medium").transform.position.z, 3);
         Acts("send HighlightManager ReturnToPos Medium");
-        Assert.Equal(0, GameObject.Find("Medium").transform.position.z);
+        Assert.Equal(1, GameObject.Find("Medium").transform.position.z);
     }
 
     [Fact]
     public void OrdersSaveToJsonAndLoadBack()
     {
-        Application.dataPath = Directory.CreateTempSubdirectory().FullName;
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         TicketMachine machine = GameManager.Instance.TicketMachine;
         TicketMachine.SaveOrderToJSON("orders.json", machine);
         List<Drink> loaded = TicketMachine.LoadOrdersFromJSON("orders.json");
