@@ -137,7 +137,7 @@ public class Drink
         int r;
 
         // Random.Range with ints excludes the upper bound, so the cup size is 1 or 2.
-        newDrink.AddIngredient(IngredientType.CUPS, (UnityEngine.Random.Range(1, 3)));
+        newDrink.AddIngredient(IngredientType.CUPS, UnityEngine.Random.Range(1, 3));
 
         // r is 0 to 3: 0 means no espresso, 3 means no milk, so a drink always has at least one of
         // them.
@@ -278,12 +278,12 @@ public class Drink
             ingArray = IngArraySetup();
         }
 
-        ingArray[IngredientType.CUPS] = ticket.ingArray[(int)IngredientType.CUPS];
-        ingArray[IngredientType.ESPRESSO] = ticket.ingArray[(int)IngredientType.ESPRESSO];
-        ingArray[IngredientType.MILK] = ticket.ingArray[(int)IngredientType.MILK];
-        ingArray[IngredientType.FOAM] = ticket.ingArray[(int)IngredientType.FOAM];
-        ingArray[IngredientType.SYRUP] = ticket.ingArray[(int)IngredientType.SYRUP];
-        ingArray[IngredientType.TOPPING] = ticket.ingArray[(int)IngredientType.TOPPING];
+        ingArray[IngredientType.CUPS] = ticket.ingArray[IngredientType.CUPS];
+        ingArray[IngredientType.ESPRESSO] = ticket.ingArray[IngredientType.ESPRESSO];
+        ingArray[IngredientType.MILK] = ticket.ingArray[IngredientType.MILK];
+        ingArray[IngredientType.FOAM] = ticket.ingArray[IngredientType.FOAM];
+        ingArray[IngredientType.SYRUP] = ticket.ingArray[IngredientType.SYRUP];
+        ingArray[IngredientType.TOPPING] = ticket.ingArray[IngredientType.TOPPING];
     }
 
     /// <summary>
@@ -293,12 +293,12 @@ public class Drink
     {
         var props = new IngArray
         {
-            [0] = new bool[3],
-            [1] = new bool[2],
-            [2] = new bool[3],
-            [3] = new bool[2],
-            [4] = new bool[5],
-            [5] = new bool[3]
+            [IngredientType.CUPS] = new bool[3],
+            [IngredientType.ESPRESSO] = new bool[2],
+            [IngredientType.MILK] = new bool[3],
+            [IngredientType.FOAM] = new bool[2],
+            [IngredientType.SYRUP] = new bool[5],
+            [IngredientType.TOPPING] = new bool[3]
         };
         return props;
     }
@@ -314,7 +314,7 @@ public class Drink
     public static int CalculateValue(IngArray nProps)
     {
         int value = 0;
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < (int)IngredientType.COUNT; i++)
         {
             foreach (bool ing in nProps[i])
                 if (ing)
@@ -326,7 +326,7 @@ public class Drink
 
     public bool HasFoam()
     {
-        return ingArray[IngredientType.FOAM].Contains<bool>(true);
+        return ingArray[IngredientType.FOAM].Contains(true);
     }
 
     /// <summary>
@@ -371,7 +371,7 @@ public class Drink
             if (!test[value])
             {
                 test[value] = true;
-                if (test.Where<bool>(x => x).Count<bool>() > 1)
+                if (test.Where(x => x).Count() > 1)
                 {
                     return false;
                 }
@@ -392,7 +392,7 @@ public class Drink
             else
             {
                 test[value] = true;
-                if (test.Where<bool>(x => x).Count<bool>() > 1)
+                if (test.Where(x => x).Count() > 1)
                 {
                     return false;
                 }
@@ -408,7 +408,7 @@ public class Drink
     public static bool CompareDrinks(Drink a, Drink b)
     {
         bool result = true;
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < (int)IngredientType.COUNT; i++)
         {
             bool res = a.ingArray[i].SequenceEqual(b.ingArray[i]);
             if (!res)
@@ -426,7 +426,7 @@ public class Drink
     {
         bool ret = true;
 
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < (int)IngredientType.COUNT; i++)
         {
             bool res = true;
             for (int j = 0; j < a.ingArray[i].Length; j++)
