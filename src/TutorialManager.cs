@@ -182,9 +182,9 @@ public class TutorialManager : MonoBehaviour
 
             for (int i = 0; i < matches.Count; i++)
             {
-                var Match = matches[i];
-                string tag = Match.Groups["Tag"].Value.Trim();
-                string convo = Match.Groups["Convo"].Value;
+                var match = matches[i];
+                string tag = match.Groups["Tag"].Value.Trim();
+                string convo = match.Groups["Convo"].Value;
 
                 if (tag.Length == 0 && convo.Length == 0)
                 {
